@@ -211,11 +211,11 @@ public class LevelController : MonoBehaviour {
                 // fields, so it stays for the rest of the scene.
                 if (scoreCounter < 750)
                 {
-                    message.Type = NotificationType.OnSpawnObstacle;
+                    message.type = NotificationType.OnSpawnObstacle;
                 }
                 else 
                 {
-                    message.Type = NotificationType.OnSpawnMultipleObstacles;
+                    message.type = NotificationType.OnSpawnMultipleObstacles;
                     ObstacleMinSpawnTime = 0.5f;
                     ObstacleMaxSpawnTime = 2.0f;
                 }
