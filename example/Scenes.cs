@@ -115,6 +115,11 @@ public static class Scenes
         level.JumpIcon = Make<UISprite>("JumpIcon", panel);
         level.PlayAgain = Make<UISprite>("PlayAgain", panel);
         level.ReturnToMenu = Make<UISprite>("ReturnToMenu", panel);
+        foreach (UISprite choice in new[] { level.PlayAgain, level.ReturnToMenu })
+        {
+            choice.gameObject.AddComponent<Collider>();
+            choice.gameObject.AddComponent<MainMenu>();
+        }
         level.BlackBG = Make<UITexture>("BlackBG", panel);
         foreach (UIWidget hidden in new UIWidget[] { level.PlayAgain, level.ReturnToMenu, level.GameOverLabel, level.BlackBG, level.SpeedUp })
         {

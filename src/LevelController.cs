@@ -171,12 +171,10 @@ public class LevelController : MonoBehaviour {
         NotificationCenter.defaultCenter.addListener(OnAcceleration, NotificationType.OnTouchedScreenAccel);
     }
 
-    /// <summary>
-    /// OnPlayerJumps and OnPlayerLands are added in Start but are not among the listeners removed
-    /// here.
-    /// </summary>
     void OnDestroy() 
     {
+        NotificationCenter.defaultCenter.removeListener(OnPlayerJumps, NotificationType.OnPlayerJumps);
+        NotificationCenter.defaultCenter.removeListener(OnPlayerLands, NotificationType.OnPlayerLands);
         NotificationCenter.defaultCenter.removeListener(OnPlayerDestroyed, NotificationType.OnPlayerDestroyed);
         NotificationCenter.defaultCenter.removeListener(OnPlayerHitFromBack, NotificationType.OnPlayerHitFromBack);
         NotificationCenter.defaultCenter.removeListener(OnPlayerHitFromSide, NotificationType.OnPlayerHitFromSide);
@@ -227,12 +225,12 @@ public class LevelController : MonoBehaviour {
             }
 
             // shakeAmount counts down by one per frame, not per second, so the shake fades out in
-            // at most about 60 frames. Each offset is added to the current camera position and is
-            // never undone.
+            // at most about 60 frames. Each offset is taken around the camera position saved in
+            // Start.
             if (shakeAmount > 0.0f)
             {
                 shakeAmount--;
-                GameCamera.transform.position = GameCamera.transform.position + new Vector3(Random.value - 0.5f, Random.value - 0.5f, Random.value - 0.5f) * shakeAmount * 0.002f; 
+                GameCamera.transform.position = cameraPosition + new Vector3(Random.value - 0.5f, Random.value - 0.5f, Random.value - 0.5f) * shakeAmount * 0.002f; 
             }
 
             scoreUpdateTime += Time.deltaTime;
@@ -325,14 +323,9 @@ public class LevelController : MonoBehaviour {
         else if (state == GameState.OnGameOver)
         {
             totalTimeForGameOver += Time.deltaTime;
-            // When fadeOut is set a fade time before TimeBeforeDeath, this else-if is skipped for
-            // that frame, so the inner fade-out branch below never matches. In the no-ads path the
+            // In the no-ads path the fade-out starts a fade time before TimeBeforeDeath and the
             // menu loads once the full TimeBeforeDeath has passed.
-            if (fadeOut == false && totalTimeForGameOver >= TimeBeforeDeath - fadeInOutTime)
-            {
-                fadeOut = true;
-            }
-            else if (totalTimeForGameOver >= TimeBeforeDeath)
+            if (totalTimeForGameOver >= TimeBeforeDeath - fadeInOutTime)
             {
                 if (SingletonPlayerPref.Instance.NoAdsPurchased > 0)
                 {
@@ -354,7 +347,7 @@ public class LevelController : MonoBehaviour {
                         Application.LoadLevel("MainMenu");                                                
                     }
                 }
-                else
+                else if (totalTimeForGameOver >= TimeBeforeDeath)
                 {
                     // With ads still active, the game shows the replay and menu choice instead of
                     // leaving the scene. The panel is refreshed so the newly enabled widgets lay

@@ -73,6 +73,7 @@ public class MainMenu : MonoBehaviour {
         if(gameObject.name == "FreeGames")
         {
             NotificationCenter.defaultCenter.addListener(OnBadgeUpdate, NotificationType.OnBadgeUpdate);
+            AlleTro.Bridge.OnShowMoreAppFailed += OnFailedShowMoreApps;
             if (SingletonPlayerPref.Instance.Badge > 0)
             {
                 MoreGamesBadge.SetActive(true);
@@ -122,9 +123,6 @@ public class MainMenu : MonoBehaviour {
                 string name = UICamera.currentTouch.current.name;
 				if (name == "FreeGames")
                 {
-                    // The failure handler is added again on every tap and removed only in
-                    // OnDestroy.
-                    AlleTro.Bridge.OnShowMoreAppFailed += OnFailedShowMoreApps;
                     AlleTro.Bridge.showMoreApps();
                     MoreGamesBadge.SetActive(false);
                     MoreGamesBadgeSprite.SetActive(false);
@@ -148,6 +146,15 @@ public class MainMenu : MonoBehaviour {
                     AppEventHandler.DisableAllButtons(Panel);
                     sceneFade.FadeOut();
                 }           
+                else if (name == "PlayAgain")
+                {
+                    // The answer comes back through AppEventHandler as OnVideoShown.
+                    AlleTro.Bridge.showHZIncentivizedAd("score-menu");
+                }
+                else if (name == "ReturnToMenu")
+                {
+                    NotificationCenter.defaultCenter.postNotification(new Notification(NotificationType.OnPressedReturnToMenu));
+                }
 			}
 		}
 	}

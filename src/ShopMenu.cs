@@ -24,6 +24,11 @@ public class ShopMenu : MonoBehaviour
 
         NotificationCenter.defaultCenter.addListener(new OnNotificationDelegate(OnBoughtComplete), NotificationType.OnBoughtItem);
 
+        Coins.GetComponent<UILabel>().text = SingletonPlayerPref.Instance.PlayerCoins.ToString();
+        SetPriceLabelByLevel(NitroPrice, SingletonPlayerPref.Instance.NitroLevel);
+        SetPriceLabelByLevel(MagnetPrice, SingletonPlayerPref.Instance.MagnetLevel);
+        SetPriceLabelByLevel(DoubleScorePrice, SingletonPlayerPref.Instance.DoubleScoreLevel);
+
         // Any value other than 0 counts as purchased here, while OnBoughtComplete reacts only to
         // exactly 1.
         if (SingletonPlayerPref.Instance.NoAdsPurchased == 0)
@@ -74,6 +79,10 @@ public class ShopMenu : MonoBehaviour
 
     public void FreeCoins()
     {
+        // Removed first so that a second tap does not count one video twice.
+        NotificationCenter.defaultCenter.removeListener(new OnNotificationDelegate(GiveFreeCoins), NotificationType.OnVideoShown);
+        NotificationCenter.defaultCenter.addListener(new OnNotificationDelegate(GiveFreeCoins), NotificationType.OnVideoShown);
+        AlleTro.Bridge.showHZIncentivizedAd("shop-menu");
     }
 
     int GetPriceByLevel(int level)
@@ -123,6 +132,8 @@ public class ShopMenu : MonoBehaviour
         BoolNotification bn = note as BoolNotification;
         if (bn.varBool)
         {
+            SingletonPlayerPref.Instance.PlayerCoins += FREE_COINS_REWARD;
+            Coins.GetComponent<UILabel>().text = SingletonPlayerPref.Instance.PlayerCoins.ToString();
             SingletonPlayerPref.Instance.Save();
         }
     }

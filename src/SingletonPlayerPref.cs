@@ -32,6 +32,10 @@ public class SingletonPlayerPref
     public int PlayerCar { get { return GetInt(); } set { SetInt(value); } }
     public int ActualScore { get { return GetInt(); } set { SetInt(value); } }
     public int PlayerAchievements { get { return GetInt(); } set { SetInt(value); } }
+    public int PlayerCoins { get { return GetInt(); } set { SetInt(value); } }
+    public int NitroLevel { get { return GetInt(); } set { SetInt(value); } }
+    public int MagnetLevel { get { return GetInt(); } set { SetInt(value); } }
+    public int DoubleScoreLevel { get { return GetInt(); } set { SetInt(value); } }
     public string NextSceneToLoad { get { return PlayerPrefs.GetString("NextSceneToLoad"); } set { PlayerPrefs.SetString("NextSceneToLoad", value); } }
 
     public void Save()

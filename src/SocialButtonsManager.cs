@@ -124,7 +124,7 @@ public class SocialButtonsManager : MonoBehaviour
 	public void OnClickGoogleButton()
 	{
         if (googlePlusInstalled)
-            openUrl(googlePlusWeb);
+            openUrl(googlePlusURI);
         else
             openUrl(googlePlusWeb);
 	}
