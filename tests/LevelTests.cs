@@ -15,6 +15,14 @@ public class LevelTests : Game
         Engine.Run(2.1f);
     }
 
+    /// <summary>Plays until four hits end the run and the replay/menu choice shows.</summary>
+    private void ShowChoice()
+    {
+        Play();
+        Hits(true, false, false, false);
+        Engine.Run(3.1f);
+    }
+
     private int Score { get { return int.Parse(level.ScoreLabel.text); } }
 
     private void Hits(params bool[] fronts)
@@ -154,9 +162,7 @@ public class LevelTests : Game
     public void PlayAgainWithAWatchedVideoReplaysWithAFullBar()
     {
         var destroyed = Listen(NotificationType.OnPlayerDestroyed);
-        Play();
-        Hits(true, false, false, false);
-        Engine.Run(3.1f);
+        ShowChoice();
         Click("PlayAgain");
         Bridge.Answer(true);
         Engine.Step();
@@ -174,9 +180,7 @@ public class LevelTests : Game
     [Fact]
     public void PlayAgainWithoutAVideoReturnsToTheMenuWithAnAdThere()
     {
-        Play();
-        Hits(true, false, false, false);
-        Engine.Run(3.1f);
+        ShowChoice();
         Click("PlayAgain");
         Bridge.Answer(false);
         Assert.Equal(1, Printed("[message] YOUR_GAME_NAME: Sorry! there are no videos available at the moment."));
@@ -191,9 +195,7 @@ public class LevelTests : Game
     [Fact]
     public void ReturnToMenuSavesTheScoreAndLoadsTheMenu()
     {
-        Play();
-        Hits(true, false, false, false);
-        Engine.Run(3.1f);
+        ShowChoice();
         int score = Score;
         Click("ReturnToMenu");
         Engine.Run(0.3f);

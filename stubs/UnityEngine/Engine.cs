@@ -20,7 +20,7 @@ namespace UnityEngine
         /// <summary>One frame: Start, Update, FixedUpdate, due Invokes, then a pending LoadLevel.</summary>
         public static void Step()
         {
-            MonoBehaviour[] behaviours = Live().ToArray();
+            MonoBehaviour[] behaviours = Object.FindObjectsOfType<MonoBehaviour>();
             foreach (string message in new[] { "Start", "Update", "FixedUpdate" })
             {
                 foreach (MonoBehaviour behaviour in behaviours.Where(b => b.enabled && b.gameObject.activeInHierarchy))
@@ -70,11 +70,6 @@ namespace UnityEngine
             AlleTro.Bridge.open.Clear();
         }
 
-        private static IEnumerable<MonoBehaviour> Live()
-        {
-            return objects.ToArray().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>());
-        }
-
         private static void Load(string level)
         {
             pendingLevel = null;
@@ -104,7 +99,7 @@ namespace UnityEngine
             {
                 return;
             }
-            foreach (MonoBehaviour behaviour in root.Tree().Where(g => g.activeInHierarchy).SelectMany(g => g.GetComponents<MonoBehaviour>()))
+            foreach (MonoBehaviour behaviour in root.GetComponentsInChildren<MonoBehaviour>())
             {
                 if (!behaviour.awoken && behaviour.gameObject.activeInHierarchy)
                 {
