@@ -284,14 +284,16 @@ public class LevelController : MonoBehaviour {
                 //  end touch = the finger is removed from the screen
                 if (touch.phase == TouchPhase.Ended)
                 {
-                    // Any finger lifting while a jump is held releases the jump first.
-                    // Acceleration is released only when no jump is active, whichever half of the
-                    // screen the lifted finger was on.
-                    if (screenTouchedJump == true)
+                    // A finger lifting from the right half releases a held jump; one lifting from
+                    // the left half releases acceleration.
+                    if (touch.position.x > (Screen.width * 0.5f))
                     {
-                        screenTouchedJump = false;
-                        boolMessageJump.varBool = false;
-                        NotificationCenter.defaultCenter.postNotification(boolMessageJump);
+                        if (screenTouchedJump == true)
+                        {
+                            screenTouchedJump = false;
+                            boolMessageJump.varBool = false;
+                            NotificationCenter.defaultCenter.postNotification(boolMessageJump);
+                        }
                     }
                     else
                     {
@@ -373,8 +375,8 @@ public class LevelController : MonoBehaviour {
         }
 
         // The loop starts at the count of achievements already unlocked, so each threshold is
-        // checked only once. The count still goes up when the player is not signed in, and those
-        // achievements are not retried later.
+        // unlocked only once. The count goes up only when the player is signed in, so a threshold
+        // reached while signed out is retried later.
         for (int i = SingletonPlayerPref.Instance.PlayerAchievements; i < AppEventHandler.AchievementPoints.Length; i++)
         {
             if (scoreCounter >= AppEventHandler.AchievementPoints[i])
@@ -382,8 +384,8 @@ public class LevelController : MonoBehaviour {
                 if (AppEventHandler.IsPlayerGameCenterAuthenticated())
                 {
                     AlleTro.Bridge.UnlockAchievement(AppEventHandler.Achievements[i]);
+                    SingletonPlayerPref.Instance.PlayerAchievements = i + 1;
                 }
-                SingletonPlayerPref.Instance.PlayerAchievements = i + 1;
             }
         }
     }

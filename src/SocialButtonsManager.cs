@@ -35,7 +35,7 @@ public class SocialButtonsManager : MonoBehaviour
     void Start()
     {
         
-        // The install check runs once per app session, guarded by the static SocialChecked.
+        // The install check runs until a reply has arrived, guarded by the static SocialChecked.
         if (!SocialChecked)
         {
             AlleTro.Bridge.addEventListener("PACKAGE_INSTALLED");
@@ -46,8 +46,6 @@ public class SocialButtonsManager : MonoBehaviour
             AlleTro.Bridge.CheckIsPackageInstalled(facebookURL);
             AlleTro.Bridge.CheckIsPackageInstalled(twitterURL);
             AlleTro.Bridge.CheckIsPackageInstalled(googlePlusURL);
-
-            SocialChecked = true;
         }
 
         // The account picks the link set. If no branch matches, all URI and web fields stay null.
@@ -88,7 +86,9 @@ public class SocialButtonsManager : MonoBehaviour
 
     void checkPackageInstalled(string packageName, bool result)
     {
-        // Replies for any other package name are ignored.
+        // A reply ends the check for the session, so an instance destroyed before any reply
+        // leaves the next one to ask again. Replies for any other package name are ignored.
+        SocialChecked = true;
         if (packageName == facebookURL)
             facebookInstalled = result;
         else if (packageName == twitterURL)

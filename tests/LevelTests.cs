@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using AlleTro;
 using UnityEngine;
 using Xunit;
@@ -118,6 +119,16 @@ public class LevelTests : Game
         Input.BeginTouch(700);
         Engine.Step();
         Assert.Equal(3, requests.Count);
+
+        // Lifting the accelerate finger while the jump finger is held releases acceleration only.
+        var accel = Listen(NotificationType.OnTouchedScreenAccel);
+        Input.BeginTouch(100);
+        Engine.Step();
+        var touches = (System.Collections.Generic.List<Touch>)typeof(Input).GetField("touches", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        touches[1] = new Touch { phase = TouchPhase.Ended, position = touches[1].position };
+        Engine.Step();
+        Assert.Equal(new[] { "OnTouchedScreenAccel True", "OnTouchedScreenAccel False" }, accel);
+        Assert.Equal(3, requests.Count);
     }
 
     [Fact]
@@ -229,10 +240,10 @@ public class LevelTests : Game
         level.ScoreIncrement = 10;
         Input.BeginTouch(100);
         Engine.Run(1.0f);
-        Assert.Equal(1, SingletonPlayerPref.Instance.PlayerAchievements);
+        Assert.Equal(0, SingletonPlayerPref.Instance.PlayerAchievements);
         Bridge.initGameCenterManager();
         Engine.Run(3.5f);
-        Assert.Equal(0, Printed("[bridge] UnlockAchievement YOUR_ACHIEVEMENT_ID_1"));
+        Assert.Equal(1, Printed("[bridge] UnlockAchievement YOUR_ACHIEVEMENT_ID_1"));
         Assert.Equal(1, Printed("[bridge] UnlockAchievement YOUR_ACHIEVEMENT_ID_2"));
     }
 
