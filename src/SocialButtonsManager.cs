@@ -7,12 +7,11 @@ public class SocialButtonsManager : MonoBehaviour
 	public GameObject googlePlusButton;
 
     /// <summary>
-    /// These hold package identifiers, not URLs. They are passed to the install check and matched
-    /// in checkPackageInstalled.
+    /// Passed to the install check and matched in checkPackageInstalled.
     /// </summary>
-    private string facebookURL = "com.facebook.katana";
-    private string twitterURL = "com.twitter.android";
-    private string googlePlusURL = "com.google.android.apps.plus";
+    private string facebookPackage = "com.facebook.katana";
+    private string twitterPackage = "com.twitter.android";
+    private string googlePlusPackage = "com.google.android.apps.plus";
 
     /// <summary>
     /// Static so results survive scene loads and later instances reuse them.
@@ -43,9 +42,9 @@ public class SocialButtonsManager : MonoBehaviour
             // open the web page.
             AlleTro.Bridge.OnPackageInstalled += checkPackageInstalled;
 
-            AlleTro.Bridge.CheckIsPackageInstalled(facebookURL);
-            AlleTro.Bridge.CheckIsPackageInstalled(twitterURL);
-            AlleTro.Bridge.CheckIsPackageInstalled(googlePlusURL);
+            AlleTro.Bridge.CheckIsPackageInstalled(facebookPackage);
+            AlleTro.Bridge.CheckIsPackageInstalled(twitterPackage);
+            AlleTro.Bridge.CheckIsPackageInstalled(googlePlusPackage);
         }
 
         // The account picks the link set. If no branch matches, all URI and web fields stay null.
@@ -89,11 +88,11 @@ public class SocialButtonsManager : MonoBehaviour
         // A reply ends the check for the session, so an instance destroyed before any reply
         // leaves the next one to ask again. Replies for any other package name are ignored.
         SocialChecked = true;
-        if (packageName == facebookURL)
+        if (packageName == facebookPackage)
             facebookInstalled = result;
-        else if (packageName == twitterURL)
+        else if (packageName == twitterPackage)
             twitterInstalled = result;
-        else if (packageName == googlePlusURL)
+        else if (packageName == googlePlusPackage)
             googlePlusInstalled = result;
     }
 
