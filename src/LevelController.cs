@@ -510,7 +510,7 @@ public class LevelController : MonoBehaviour {
     {
         // Damage is a percentage of PLAYER_MAX_LIFE; for example, 25 damage removes a quarter of
         // the bar.
-        float damagePercent = (float)damage / (float)PLAYER_MAX_LIFE;
+        float damagePercent = (float)damage / PLAYER_MAX_LIFE;
         LifeBar.fillAmount -= damagePercent;
         if (alreadyChangeColor == false && LifeBar.fillAmount < CHANGE_COLOR_LIFE_BAR)
         {

@@ -20,9 +20,9 @@ public class ShopMenu : MonoBehaviour
     {
         sceneFade = GameObject.Find("SceneFade").GetComponent<SceneFade>();
         // register listener on notification
-        NotificationCenter.defaultCenter.addListener(new OnNotificationDelegate(LoadLastScene), NotificationType.OnFadeOutDone);
+        NotificationCenter.defaultCenter.addListener(LoadLastScene, NotificationType.OnFadeOutDone);
 
-        NotificationCenter.defaultCenter.addListener(new OnNotificationDelegate(OnBoughtComplete), NotificationType.OnBoughtItem);
+        NotificationCenter.defaultCenter.addListener(OnBoughtComplete, NotificationType.OnBoughtItem);
 
         Coins.GetComponent<UILabel>().text = SingletonPlayerPref.Instance.PlayerCoins.ToString();
         SetPriceLabelByLevel(NitroPrice, SingletonPlayerPref.Instance.NitroLevel);
@@ -39,9 +39,9 @@ public class ShopMenu : MonoBehaviour
 
     void OnDestroy()
     {
-        NotificationCenter.defaultCenter.removeListener(new OnNotificationDelegate(LoadLastScene), NotificationType.OnFadeOutDone);
-        NotificationCenter.defaultCenter.removeListener(new OnNotificationDelegate(OnBoughtComplete), NotificationType.OnBoughtItem);
-        NotificationCenter.defaultCenter.removeListener(new OnNotificationDelegate(GiveFreeCoins), NotificationType.OnVideoShown);
+        NotificationCenter.defaultCenter.removeListener(LoadLastScene, NotificationType.OnFadeOutDone);
+        NotificationCenter.defaultCenter.removeListener(OnBoughtComplete, NotificationType.OnBoughtItem);
+        NotificationCenter.defaultCenter.removeListener(GiveFreeCoins, NotificationType.OnVideoShown);
     }
 
     public void GoBack()
@@ -80,8 +80,8 @@ public class ShopMenu : MonoBehaviour
     public void FreeCoins()
     {
         // Removed first so that a second tap does not count one video twice.
-        NotificationCenter.defaultCenter.removeListener(new OnNotificationDelegate(GiveFreeCoins), NotificationType.OnVideoShown);
-        NotificationCenter.defaultCenter.addListener(new OnNotificationDelegate(GiveFreeCoins), NotificationType.OnVideoShown);
+        NotificationCenter.defaultCenter.removeListener(GiveFreeCoins, NotificationType.OnVideoShown);
+        NotificationCenter.defaultCenter.addListener(GiveFreeCoins, NotificationType.OnVideoShown);
         AlleTro.Bridge.showHZIncentivizedAd("shop-menu");
     }
 
@@ -91,9 +91,7 @@ public class ShopMenu : MonoBehaviour
         // Level is zero-based and shifted by one first. Levels 0 to 3 cost 25 times (level + 1),
         // so level 0 costs 25 and level 3 costs 100. From level 4 the price is 150 + 50 * ((level
         // + 1) % 5), so level 4 costs 150 and level 5 costs 200.
-        int price = level < 5 ? UPGRADE_PRICE * level : 150 + 50 * (level % 5);
-
-        return price;
+        return level < 5 ? UPGRADE_PRICE * level : 150 + 50 * (level % 5);
     }
 
     void SetPriceLabelByLevel(UILabel label, int level)
