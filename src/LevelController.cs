@@ -259,13 +259,14 @@ public class LevelController : MonoBehaviour {
             for (int i = 0; i < touchCount; i++)
             {
                 Touch touch = Input.GetTouch(i);
+                bool rightHalf = touch.position.x > (Screen.width * 0.5f);
  
                 //if detect touch begin
                 if (touch.phase == TouchPhase.Began)
                 {
                     // The right half of the screen is jump, taken only while grounded; the left
                     // half is accelerate.
-                    if (touch.position.x > (Screen.width * 0.5f))
+                    if (rightHalf)
                     {
                         if (playerIsGrounded == true)
                         {
@@ -286,7 +287,7 @@ public class LevelController : MonoBehaviour {
                 {
                     // A finger lifting from the right half releases a held jump; one lifting from
                     // the left half releases acceleration.
-                    if (touch.position.x > (Screen.width * 0.5f))
+                    if (rightHalf)
                     {
                         if (screenTouchedJump == true)
                         {

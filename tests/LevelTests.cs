@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 using AlleTro;
 using UnityEngine;
@@ -124,7 +125,7 @@ public class LevelTests : Game
         var accel = Listen(NotificationType.OnTouchedScreenAccel);
         Input.BeginTouch(100);
         Engine.Step();
-        var touches = (System.Collections.Generic.List<Touch>)typeof(Input).GetField("touches", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        var touches = (List<Touch>)typeof(Input).GetField("touches", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         touches[1] = new Touch { phase = TouchPhase.Ended, position = touches[1].position };
         Engine.Step();
         Assert.Equal(new[] { "OnTouchedScreenAccel True", "OnTouchedScreenAccel False" }, accel);
